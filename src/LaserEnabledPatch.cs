@@ -2,7 +2,6 @@ using System;
 using FrooxEngine;
 using HarmonyLib;
 using Renderite.Shared;
-using UserspaceLaserSync;
 
 namespace UserspaceLaserSync;
 

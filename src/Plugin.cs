@@ -3,7 +3,6 @@ using BepInEx.Configuration;
 using BepInEx.Logging;
 using BepInEx.NET.Common;
 using HarmonyLib;
-using UserspaceLaserSync;
 
 namespace UserspaceLaserSync;
 
