@@ -51,7 +51,7 @@ public sealed class Plugin : BasePlugin
         Log.LogInfo($"{PluginName} loaded. Enabled: {_enabled.Value}.");
     }
 
-    private void OnEnabledChanged(object sender, System.EventArgs args)
+    private void OnEnabledChanged(object? sender, System.EventArgs args)
     {
         // A cleared entry, after unload or a failed load, reads as disabled.
         LaserSyncRuntime.SetEnabled(_enabled?.Value ?? false);
